@@ -87,8 +87,8 @@ public class SoundScript : MonoBehaviour
     void Update()
     {
         // gameHandler is read only in Start, so if it was null then, the music stays as Start left
-        // it.
-        if (gameHandler == null)
+        // it. While paused, on the death and win screens too, the music stays as it was left.
+        if (gameHandler == null || gameHandler.isPaused)
         {
             return;
         }
@@ -108,7 +108,7 @@ public class SoundScript : MonoBehaviour
             wasInCombat = gameHandler.inCombat;
         }
 
-        // Runs every frame, so a track that was stopped elsewhere is started again.
+        // Runs every frame in play, so a track that was stopped elsewhere is started again.
         EnsureCorrectSoundPlaying(gameHandler.inCombat);
     }
 }
