@@ -29,7 +29,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.Advance();
-            List<MonoBehaviour> behaviours = GameObject.all.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            List<MonoBehaviour> behaviours = GameObject.all.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
             foreach (MonoBehaviour behaviour in behaviours)
             {
                 if (Runs(behaviour) && !behaviour.started)
