@@ -17,6 +17,7 @@ public class DecoyHop : MonoBehaviour
     private DecoyFire decoyFire;
     public LayerMask raycastMask;
     private float lostSightTime = 0f;
+    private bool isHopping = false;
 
     void Start()
     {
@@ -67,8 +68,6 @@ public class DecoyHop : MonoBehaviour
             RaycastHit2D hit = Physics2D.Raycast(transform.position, moveDirection, dist, raycastMask);
             if (hit.collider == null)
             {
-                // Starts a new hop every frame while the delay has passed, so several hop
-                // coroutines can run at once and overlap.
                 StartCoroutine(MoveForDuration(moveDirection, dist));
                 return;
             }
@@ -77,6 +76,7 @@ public class DecoyHop : MonoBehaviour
 
     IEnumerator MoveForDuration(Vector2 moveDirection, float moveDistance)
     {
+        isHopping = true;
         Vector3 startPos = transform.position;
         Vector3 targetPos = startPos + (Vector3)(moveDirection * moveDistance);
 
@@ -93,6 +93,7 @@ public class DecoyHop : MonoBehaviour
         }
 
         transform.position = targetPos;
+        isHopping = false;
     }
 
     /// <summary>
@@ -124,8 +125,9 @@ public class DecoyHop : MonoBehaviour
                     return;
                 }
 
-                // If searchDelay amount of time has passed where player is not visible
-                if (Time.time - lostSightTime >= searchDelay)
+                // If searchDelay amount of time has passed where player is not visible, hop once
+                // the last hop has ended
+                if (!isHopping && Time.time - lostSightTime >= searchDelay)
                 {
                     CheckAdjacentAngles();
                 }

@@ -11,14 +11,15 @@ public class EnemyStats : MonoBehaviour
     // Method to decrease health
     public void TakeDamage(int damage)
     {
+        bool wasAlive = !IsDead();
         health -= damage;
         if (damageSound != null)
         {
             damageSound.Play();
         }
-        // A second hit in the same frame before Destroy takes effect would call Die again and
-        // count the enemy twice.
-        if (health <= 0)
+        // Only the hit that kills calls Die, so a second hit in the same frame, before Destroy
+        // takes effect, does not count the enemy twice.
+        if (wasAlive && health <= 0)
         {
             Die();
         }

@@ -79,9 +79,9 @@ public class PlayerController : MonoBehaviour //2D Top Down Movement
 
     void RotateWithCamera()
     {
-        // Turns a fixed amount per frame without deltaTime, so the turn speed depends on the frame
-        // rate.
-        float rotationInput = Input.GetAxisRaw("Horizontal") * cameraRotationSpeed;
+        // Turns cameraRotationSpeed degrees a frame at 60 frames a second, scaled by deltaTime so
+        // the turn speed does not depend on the frame rate.
+        float rotationInput = Input.GetAxisRaw("Horizontal") * cameraRotationSpeed * 60f * Time.deltaTime;
 
         // Rotate the player object
         transform.Rotate(0, 0, -rotationInput);

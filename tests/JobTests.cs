@@ -149,6 +149,7 @@ public class JobTests
         Assert.Contains("Decoy10 (-0.00, 8.00)", screens[3]);
         Assert.Contains("Decoy10 (", screens[4]);
         Assert.DoesNotContain("Decoy10 (-0.00, 8.00)", screens[4]);
+        Assert.Contains("Decoy10 (0.37, 7.07)", screens[4]); // one whole hop of 1 unit, not overlapping ones
     }
 
     [Fact]
