@@ -51,8 +51,7 @@ public class DecoyHop : MonoBehaviour
         else
         {
             // Equal distances: fall back to the left direction
-            Vector2 fallbackDirection = leftDir;
-            TryMove(fallbackDirection);
+            TryMove(leftDir);
         }
     }
 

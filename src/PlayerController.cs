@@ -60,7 +60,7 @@ public class PlayerController : MonoBehaviour //2D Top Down Movement
     {
         if (rotateCameraWithPlayer)
         {
-            Vector2 moveDirection = (Vector3)transform.up;
+            Vector2 moveDirection = transform.up;
             rb.velocity = moveDirection * movement.y * moveSpeed;
         }
         else
