@@ -15,23 +15,22 @@ public class SetDecoyInputs : MonoBehaviour
         foreach (DecoyFire df in GetComponentsInChildren<DecoyFire>())
         {
             df.rotationSpeed = rotationSpeed; // Set rotation speed
-            // Collects colliders on the decoy and at every depth below it, not only on its direct
-            // children.
-            BoxCollider2D[] directChildren = df.GetComponentsInChildren<BoxCollider2D>();
+            // Collects colliders on the decoy and at every depth below it
+            BoxCollider2D[] decoyColliders = df.GetComponentsInChildren<BoxCollider2D>();
 
-            // For each direct child (Gun and Hitbox), check grandchildren
-            foreach (BoxCollider2D directChild in directChildren)
+            // For each of them (such as Gun and Hitbox), check the colliders below it
+            foreach (BoxCollider2D decoyCollider in decoyColliders)
             {
-                BoxCollider2D[] grandchildren = directChild.gameObject.GetComponentsInChildren<BoxCollider2D>();
+                BoxCollider2D[] nestedColliders = decoyCollider.gameObject.GetComponentsInChildren<BoxCollider2D>();
 
-                foreach (BoxCollider2D grandchild in grandchildren)
+                foreach (BoxCollider2D nestedCollider in nestedColliders)
                 {
                     // Each collider's own GameObject is kept enabled and only the colliders below
                     // it are disabled. Colliders at depth 2 or deeper end up disabled.
-                    if (grandchild != directChild)
+                    if (nestedCollider != decoyCollider)
                     {
-                        Debug.Log($"Disabling grandchild collider on: {grandchild.gameObject.name}");
-                        grandchild.enabled = false;
+                        Debug.Log($"Disabling grandchild collider on: {nestedCollider.gameObject.name}");
+                        nestedCollider.enabled = false;
                     }
                 }
             }
